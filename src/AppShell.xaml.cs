@@ -1,0 +1,10 @@
+namespace DravoVo;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+
+    }
+}
