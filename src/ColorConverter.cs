@@ -14,11 +14,16 @@ namespace DravoVo
         public Microsoft.Maui.Graphics.Color NoOrder {get;set;} = Microsoft.Maui.Graphics.Color.FromArgb("#228B22");
         public Microsoft.Maui.Graphics.Color EmptyOrder {get;set;} = Microsoft.Maui.Graphics.Color.FromArgb("#ff8c00");
         /// <summary>
-        /// None maps to green, OrderEmpty to orange, and OrderNoEmpty or Precheque to red. Any
-        /// other value, including a non-OrderStatus input, falls through to black.
+        /// None maps to green, OrderEmpty to orange, and OrderNoEmpty or Precheque to red. A bool
+        /// (a menu tab's IsSelected) maps to trueColor or falseColor. Any other value falls through
+        /// to black.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value is bool isTrue)
+            {
+                return isTrue ? trueColor : falseColor;
+            }
             if(value is ItemsData.OrderStatus)
             {
                 switch((ItemsData.OrderStatus)value)

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using DevExpress.Maui;
 using DevExpress.Maui.Editors;
-using DevExpress.Maui.Core;
 using Microsoft.Maui;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Hosting;

@@ -46,6 +46,13 @@ public class GoodsItems : INotifyPropertyChanged
         }
     }
 
+    public GoodsItems()
+    {
+        ChangeLabelCommand = new Command(ChangeLabel);
+        IncreaseQuantityCommand = new Command(IncreaseQuantity);
+        DecreaseQuantityCommand = new Command(DecreaseQuantity);
+    }
+
     public ICommand ChangeLabelCommand { get; set; }
     public ICommand IncreaseQuantityCommand { get; }
     public ICommand DecreaseQuantityCommand { get; }

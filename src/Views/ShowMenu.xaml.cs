@@ -1,4 +1,3 @@
-using DevExpress.Maui.DataForm;
 using DravoVo.ItemsData;
 
 namespace DravoVo.Views;

@@ -4,6 +4,34 @@ namespace ZalmeTro.Models
 {
     public class OrdersDetails
     {
+        public OrdersDetails()
+        {
+        }
+
+        /// <summary>A new line of one good at its price, open (status 1), in the order.</summary>
+        public OrdersDetails(GoodsItems good, Orders order)
+        {
+            Good = good;
+            GoodID = good.ID;
+            Price = good.PriceOut;
+            Quantity = 1;
+            Status = 1;
+            OrderID = order.ID;
+        }
+
+        /// <summary>A modifier line: the chosen quantity of the modifier, linked to its good by ReferenceID.</summary>
+        public OrdersDetails(GoodsItems item, Orders order, int parentGoodID) : this(item, order)
+        {
+            Quantity = item.LabelQuantity;
+            ReferenceID = parentGoodID;
+        }
+
+        /// <summary>A new line of the good carrying its modifier lines.</summary>
+        public OrdersDetails(GoodsItems good, Orders order, List<OrdersDetails> modificators) : this(good, order)
+        {
+            Modificators = modificators;
+        }
+
         public int ID { get; set; }
         public int OrderID { get; set; }
         public int ReferenceID { get; set; }
