@@ -38,8 +38,8 @@ public partial class MainPageRestaurant : ContentPage
     }
 
     /// <summary>
-    /// Set to false once Loaded has run, so the Appearing handler skips the first appearance and
-    /// loads data only when returning from another page.
+    /// Set to false by the first Appearing, which it skips, so the Appearing handler loads data only
+    /// when returning from another page, whether Loaded comes before or after it.
     /// </summary>
     private bool isEntrance = true;
 
@@ -63,7 +63,6 @@ public partial class MainPageRestaurant : ContentPage
             tbIP.Text = Settings.ipPort;
             PopupSettings.IsOpen = true;
         }
-        isEntrance = false;
     }
     /// <summary>
     /// Loads the venues first, because the table, goods and menu requests that follow depend on the
@@ -395,7 +394,7 @@ public partial class MainPageRestaurant : ContentPage
 
     private async void ContentPage_Appearing(object sender, EventArgs e)
     {
-        if(isEntrance) { return; }
+        if(isEntrance) { isEntrance = false; return; }
         IndicatorShow(true);
         await GetAllData();
         IndicatorShow(false);

@@ -427,11 +427,12 @@ public partial class OrderPage : ContentPage
     }
 
     /// <summary>
-    /// Warns once on load that a pre-billed order cannot be edited.
+    /// Warns once on load that a pre-billed order cannot be edited. Loaded may come before the
+    /// Appearing that builds pvm, so the table is then read from the temp field pvm is built from.
     /// </summary>
     private async void ContentPage_Loaded(object sender, EventArgs e)
     {
-        if (pvm.Table.OrdStatus == OrderStatus.Precheque)
+        if ((pvm?.Table ?? Settings.allInfo.tmpTable).OrdStatus == OrderStatus.Precheque)
         {
             await DisplayAlert("Выдан пречек", "Редактирование заказа невозможно", "OK");
         }
