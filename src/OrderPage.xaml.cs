@@ -162,9 +162,9 @@ public partial class OrderPage : ContentPage
 		}
 		string note = curOd.Note;
 		bool havenote = !string.IsNullOrWhiteSpace(note);
-		// A note is stored as entries joined by '|'; entries not yet in the shared note list are
-		// added so they appear as options.
-		string[]  strnotes = havenote? note.Split('|') : null;
+		// A note is stored as the tag glyph and entries joined by '|'; the glyph is dropped, and entries
+		// not yet in the shared note list are added so they appear as options.
+		string[]  strnotes = havenote? note.Replace("🏷", "").Split('|') : null;
 		if (strnotes != null)
 		{ 
 			foreach (string s in strnotes)
