@@ -119,12 +119,12 @@ public sealed class TouchScreen : IDisposable
                 Find<Picker>(args[0]).SelectedIndex = int.Parse(args[1]);
                 break;
             case "item":
-                var row = Row(Find<ItemsView>(args[0], true), int.Parse(args[1]));
+                var row = Row(FindList(args[0]), int.Parse(args[1]));
                 Tap(args.Length > 2 ? Descendants(row).FirstOrDefault(e => e.StyleId == args[2]) ?? throw new DeviceException($"no {args[2]} in the row")
                     : Descendants(row).FirstOrDefault(IsTappable) ?? throw new DeviceException("nothing to tap in the row"));
                 break;
             case "check":
-                var box = Descendants(Row(Find<ItemsView>(args[0], true), int.Parse(args[1]))).OfType<CheckBox>().FirstOrDefault()
+                var box = Descendants(Row(FindList(args[0]), int.Parse(args[1]))).OfType<CheckBox>().FirstOrDefault()
                     ?? throw new DeviceException("no check box in the row");
                 box.IsChecked = !box.IsChecked;
                 break;
@@ -195,12 +195,13 @@ public sealed class TouchScreen : IDisposable
         _ => Enumerable.Empty<Element>(),
     };
 
-    T Find<T>(string name, bool lists = false) where T : class
-    {
-        foreach (var e in Reachable().Concat(lists ? Reachable().SelectMany(RowsOf) : Enumerable.Empty<Element>()))
-            if (e is T t && e.StyleId == name) return t;
-        throw new DeviceException($"no {typeof(T).Name} {name} on screen");
-    }
+    T Find<T>(string name) where T : class =>
+        Reachable().FirstOrDefault(e => e is T && e.StyleId == name) as T ?? throw new DeviceException($"no {typeof(T).Name} {name} on screen");
+
+    /// <summary>A CollectionView or ListView, also one inside another list's rows.</summary>
+    Element FindList(string name) =>
+        Reachable().Concat(Reachable().SelectMany(RowsOf)).FirstOrDefault(e => e is ItemsView or ListView && e.StyleId == name)
+        ?? throw new DeviceException($"no list {name} on screen");
 
     IEnumerable<Element> RowsOf(Element e) => e is ItemsView or ListView
         ? Items(e).Cast<object>().Select((_, i) => Row(e, i)).SelectMany(Descendants) : Enumerable.Empty<Element>();
@@ -289,11 +290,11 @@ public sealed class TouchScreen : IDisposable
                 var items = Items(e);
                 lines.Add($"{indent}{e.StyleId}: {items.Count} rows");
                 for (int i = 0; i < items.Count; i++)
-                    lines.Add($"{indent}  {i}: {Line(Row(e, i))}");
+                    lines.Add($"{indent}  {i}: {Line(Row(e, i), true)}");
                 return;
             case TabView tabs:
-                lines.Add(indent + "tabs: " + string.Join(" | ", tabs.HeaderViews.Select((h, i) => (i == tabs.SelectedItemIndex ? "*" : "") + Line(h))));
-                Describe(tabs.Content, lines, indent);
+                lines.Add(indent + "tabs: " + string.Join(" | ", tabs.HeaderViews.Select((h, i) => (i == tabs.SelectedItemIndex ? "*" : "") + Line(h, true))));
+                Describe(tabs.SelectedItemView, lines, indent);
                 return;
             case StackBase stack when stack is HorizontalStackLayout || (stack is StackLayout s && s.Orientation == StackOrientation.Horizontal):
                 var line = Line(stack);
@@ -305,11 +306,11 @@ public sealed class TouchScreen : IDisposable
         foreach (var child in Children(e)) Describe(child, lines, indent);
     }
 
-    /// <summary>A row or header on one line: its texts joined, with background colours in braces.</summary>
-    static string Line(Element root) => string.Join(" | ", Descendants(root).Select(e =>
+    /// <summary>A row or header on one line: its texts joined, with background colours in braces if asked.</summary>
+    static string Line(Element root, bool colours = false) => string.Join(" | ", Descendants(root).Select(e =>
     {
         var text = Describe(e);
-        var colour = e is Label or Layout && ((VisualElement)e).BackgroundColor is { } c ? $"{{{c.ToArgbHex()}}}" : null;
+        var colour = colours && e is Label or Layout && ((VisualElement)e).BackgroundColor is { } c ? $"{{{c.ToArgbHex()}}}" : null;
         return string.Join(" ", new[] { text, colour }.Where(t => !string.IsNullOrEmpty(t)));
     }).Where(t => t.Length > 0));
 
