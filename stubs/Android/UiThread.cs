@@ -28,6 +28,8 @@ public sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherP
     void Run()
     {
         SetSynchronizationContext(this);
+        // The stand-in phone's regional format, so numbers read the same on every machine.
+        Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         foreach (var (callback, state) in queue.GetConsumingEnumerable())
         {
             try
