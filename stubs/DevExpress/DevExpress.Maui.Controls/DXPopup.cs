@@ -54,16 +54,6 @@ public class DXPopup : ContentView
     public PopupVerticalAlignment VerticalAlignment { get; set; } = PopupVerticalAlignment.Center;
     public PopupHorizontalAlignment HorizontalAlignment { get; set; } = PopupHorizontalAlignment.Center;
 
-    /// <summary>
-    /// What a tap on the scrim does: closes the popup (through <see cref="Closing"/>) unless
-    /// <see cref="CloseOnScrimTap"/> is false.
-    /// </summary>
-    public void PerformScrimTap()
-    {
-        if (IsOpen && CloseOnScrimTap)
-            IsOpen = false;
-    }
-
     // Called with every new IsOpen value before it is stored: asks the handlers and returns the
     // value to keep.
     bool ConfirmChange(bool value)

@@ -74,11 +74,8 @@ public class TabView : ContentView
     /// <summary>The header views, one per item in ItemsSource order (each one's BindingContext is its item).</summary>
     public IReadOnlyList<View> HeaderViews => headerViews;
 
-    /// <summary>The selected item's content view (BindingContext = <see cref="SelectedItem"/>), or null when nothing is selected.</summary>
+    /// <summary>The selected item's content view (BindingContext = the selected item), or null when nothing is selected.</summary>
     public View SelectedItemView => itemPresenter.Content;
-
-    /// <summary>The selected item, or null when nothing is selected.</summary>
-    public object SelectedItem => IsInRange(SelectedItemIndex) ? items[SelectedItemIndex] : null;
 
     public double ItemHeaderMinWidth
     {

@@ -10,10 +10,10 @@ namespace DevExpress.Maui.DataGrid;
 /// <summary>
 /// A grid of the items in <see cref="ItemsSource"/>, built from MAUI labels and rebuilt whenever
 /// ItemsSource (or, if it notifies, its contents), the columns or the summaries change. The Content
-/// is a ScrollView over a VerticalStackLayout of lines: <see cref="HeaderLine"/> (each column's
-/// Caption), one of <see cref="RowLines"/> per item (each column's FieldName value, formatted
-/// with its DisplayFormat; null shows as empty) and, when TotalSummaries has entries,
-/// <see cref="TotalSummaryLine"/> (under each column, the summary defined for its FieldName).
+/// is a ScrollView over a VerticalStackLayout of lines: a header (each column's Caption), one line
+/// per item (each column's FieldName value, formatted with its DisplayFormat; null shows as empty)
+/// and, when TotalSummaries has entries, the totals (under each column, the summary defined for its
+/// FieldName).
 /// Row handles are positions in display order (the order ItemsSource enumerates), from 0.
 /// </summary>
 public class DataGridView : ContentView
@@ -25,7 +25,6 @@ public class DataGridView : ContentView
 
     readonly ScrollView scrollView = new();
     readonly List<object> rows = new();
-    readonly List<HorizontalStackLayout> rowLines = new();
     bool isVerticalScrollBarVisible = true;
 
     public DataGridView()
@@ -56,15 +55,6 @@ public class DataGridView : ContentView
 
     /// <summary>The items shown, in display order (index = row handle).</summary>
     public IReadOnlyList<object> Rows => rows;
-
-    /// <summary>The column captions, one Label per column.</summary>
-    public HorizontalStackLayout HeaderLine { get; private set; }
-
-    /// <summary>One line per row in display order (BindingContext = the row's item), one Label per column.</summary>
-    public IReadOnlyList<HorizontalStackLayout> RowLines => rowLines;
-
-    /// <summary>The totals, one Label per column (empty where no summary is defined); null when not shown.</summary>
-    public HorizontalStackLayout TotalSummaryLine { get; private set; }
 
     public bool IsVerticalScrollBarVisible
     {
@@ -158,25 +148,22 @@ public class DataGridView : ContentView
             rows.AddRange(ItemsSource.Cast<object>());
 
         var lines = new VerticalStackLayout();
-        HeaderLine = Line(Columns.Select(HeaderLabel));
-        lines.Add(HeaderLine);
+        lines.Add(Line(Columns.Select(HeaderLabel)));
 
-        rowLines.Clear();
         foreach (var row in rows)
         {
             var line = Line(Columns.Select(c => CellLabel(c, Format(ReadField(row, c.FieldName), c.DisplayFormat))));
             line.BindingContext = row;
-            rowLines.Add(line);
             lines.Add(line);
         }
 
         bool showTotals = TotalSummaryVisibility == TotalSummaryVisibility.Always
             || (TotalSummaryVisibility == TotalSummaryVisibility.Default && TotalSummaries.Count > 0);
-        TotalSummaryLine = showTotals ? Line(Columns.Select(c => CellLabel(c, TotalText(c)))) : null;
-        if (TotalSummaryLine != null)
+        if (showTotals)
         {
-            TotalSummaryLine.HeightRequest = TotalSummaryHeight;
-            lines.Add(TotalSummaryLine);
+            var totals = Line(Columns.Select(c => CellLabel(c, TotalText(c))));
+            totals.HeightRequest = TotalSummaryHeight;
+            lines.Add(totals);
         }
         scrollView.Content = lines;
     }
