@@ -93,6 +93,10 @@ public class JobTests
         s.Locked(st => st.Orders.First(o => o.ID == 101).Status = 0);
         s.Do("tap btnRefresh");
         Assert.Contains($"1: [Стол 2] | {Green}", s.Show());
+        s.Locked(st => st.Orders.First(o => o.ID == 99).Status = 1);
+        s.OnUi(() => s.Device.CurrentPage.GetVisualTreeDescendants().OfType<RefreshView>().Single().IsRefreshing = true);
+        s.Do("wait 0");
+        Assert.Contains($"4: [Стол 5] | Иван Смирнов {Orange}", s.Show());
 
         Assert.Contains("popup: PopupPassword open", s.Do("tap Сменить пользователя"));
         Assert.Contains(s.Store.Logs, l => l.Message == "Выбрана смена пользователя");
