@@ -25,7 +25,12 @@ public static class Phone
     /// <summary>The alert on screen waiting for the user, if any.</summary>
     public static Alert PendingAlert { get; private set; }
 
-    public sealed record Alert(string Title, string Message, string Accept, string Cancel, TaskCompletionSource<bool> Answer);
+    public sealed record Alert(string Title, string Message, string Accept, string Cancel, TaskCompletionSource<bool> Answer)
+    {
+        /// <summary>"alert: TITLE | MESSAGE [ACCEPT/CANCEL]", as the device prints it.</summary>
+        public override string ToString() =>
+            $"alert: {Title} | {Message} [{string.Join("/", new[] { Accept, Cancel }.Where(b => b != null))}]";
+    }
 
     /// <summary>Turns the phone on: a new UI thread with MAUI's dispatcher, and the device's services.</summary>
     public static void Start(Assembly appAssembly)
@@ -51,7 +56,7 @@ public static class Phone
     {
         var alert = new Alert(args.Title, args.Message, args.Accept, args.Cancel, new TaskCompletionSource<bool>());
         PendingAlert = alert;
-        Output($"alert: {args.Title} | {args.Message} [{string.Join("/", new[] { args.Accept, args.Cancel }.Where(b => b != null))}]");
+        Output(alert.ToString());
         return alert.Answer.Task;
     }
 

@@ -11,11 +11,7 @@ public static class BackOfficeServer
 {
     const string JsonType = "application/json; charset=utf-8";
 
-    /// <summary>Builds and starts the service on url ("http://127.0.0.1:0" = a free port).</summary>
-    public static Task<BackOfficeHost> StartAsync(string dataFile, string url = "http://127.0.0.1:0") =>
-        StartAsync(Store.Load(dataFile), url);
-
-    /// <summary>Same, over a store the caller built (e.g. with Store.Parse).</summary>
+    /// <summary>Builds and starts the service over a store (e.g. from Store.Parse) on url ("http://127.0.0.1:0" = a free port).</summary>
     public static async Task<BackOfficeHost> StartAsync(Store store, string url = "http://127.0.0.1:0")
     {
         var app = Build(store);

@@ -141,7 +141,7 @@ public sealed class TouchScreen : IDisposable
                 }
                 break;
             case "tab":
-                Visible(CurrentPage).OfType<TabView>().FirstOrDefault(t => !(t.Parent is DXPopup))?.SetValue(TabView.SelectedItemIndexProperty, int.Parse(rest));
+                Descendants(CurrentPage).OfType<TabView>().FirstOrDefault()?.SetValue(TabView.SelectedItemIndexProperty, int.Parse(rest));
                 break;
             case "back":
                 if (!((NavigationPage)Window.Page).SendBackButtonPressed() && Window.Page.Navigation.NavigationStack.Count == 1)
@@ -170,10 +170,11 @@ public sealed class TouchScreen : IDisposable
     IEnumerable<Element> Reachable()
     {
         var popup = Popups(CurrentPage).LastOrDefault(p => p.IsOpen);
-        return popup != null ? Descendants(popup.Content) : Visible(CurrentPage);
+        return popup != null ? Descendants(popup.Content) : Descendants(CurrentPage);
     }
 
-    static IEnumerable<Element> Visible(Element root) => Descendants(root);
+    /// <summary>What the user can reach, and the rows of the lists in it.</summary>
+    IEnumerable<Element> ReachableWithRows() => Reachable().Concat(Reachable().SelectMany(RowsOf));
 
     /// <summary>The visible elements under root, popups left out (they are shown on their own).</summary>
     static IEnumerable<Element> Descendants(Element root)
@@ -200,7 +201,7 @@ public sealed class TouchScreen : IDisposable
 
     /// <summary>A CollectionView or ListView, also one inside another list's rows.</summary>
     Element FindList(string name) =>
-        Reachable().Concat(Reachable().SelectMany(RowsOf)).FirstOrDefault(e => e is ItemsView or ListView && e.StyleId == name)
+        ReachableWithRows().FirstOrDefault(e => e is ItemsView or ListView && e.StyleId == name)
         ?? throw new DeviceException($"no list {name} on screen");
 
     IEnumerable<Element> RowsOf(Element e) => e is ItemsView or ListView
@@ -210,7 +211,7 @@ public sealed class TouchScreen : IDisposable
     {
         var toolbar = CurrentPage.ToolbarItems.FirstOrDefault(t => t.StyleId == nameOrText || t.Text == nameOrText);
         if (toolbar != null) return toolbar;
-        return Reachable().Concat(Reachable().SelectMany(RowsOf)).FirstOrDefault(e => IsTappable(e) && (e.StyleId == nameOrText || TextOf(e) == nameOrText))
+        return ReachableWithRows().FirstOrDefault(e => IsTappable(e) && (e.StyleId == nameOrText || TextOf(e) == nameOrText))
             ?? throw new DeviceException($"nothing to tap named {nameOrText}");
     }
 
@@ -277,7 +278,7 @@ public sealed class TouchScreen : IDisposable
             Describe(popup.Content, lines, "  ");
         }
         if (Phone.PendingAlert is { } alert)
-            lines.Add($"alert: {alert.Title} | {alert.Message} [{string.Join("/", new[] { alert.Accept, alert.Cancel }.Where(b => b != null))}]");
+            lines.Add(alert.ToString());
         return lines;
     }
 
