@@ -209,7 +209,8 @@ public sealed class TouchScreen : IDisposable
 
     Element FindTappable(string nameOrText)
     {
-        var toolbar = CurrentPage.ToolbarItems.FirstOrDefault(t => t.StyleId == nameOrText || t.Text == nameOrText);
+        // An open popup's scrim covers the toolbar too.
+        var toolbar = Popups(CurrentPage).Any(p => p.IsOpen) ? null : CurrentPage.ToolbarItems.FirstOrDefault(t => t.StyleId == nameOrText || t.Text == nameOrText);
         if (toolbar != null) return toolbar;
         return ReachableWithRows().FirstOrDefault(e => IsTappable(e) && (e.StyleId == nameOrText || TextOf(e) == nameOrText))
             ?? throw new DeviceException($"nothing to tap named {nameOrText}");
