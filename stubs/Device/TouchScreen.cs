@@ -166,10 +166,13 @@ public sealed class TouchScreen : IDisposable
         }
     }
 
+    /// <summary>The topmost open popup: its scrim covers the page and its toolbar.</summary>
+    DXPopup OpenPopup => Popups(CurrentPage).LastOrDefault(p => p.IsOpen);
+
     /// <summary>What the user can reach: the topmost open popup, else the page's visible content.</summary>
     IEnumerable<Element> Reachable()
     {
-        var popup = Popups(CurrentPage).LastOrDefault(p => p.IsOpen);
+        var popup = OpenPopup;
         return popup != null ? Descendants(popup.Content) : Descendants(CurrentPage);
     }
 
@@ -209,8 +212,7 @@ public sealed class TouchScreen : IDisposable
 
     Element FindTappable(string nameOrText)
     {
-        // An open popup's scrim covers the toolbar too.
-        var toolbar = Popups(CurrentPage).Any(p => p.IsOpen) ? null : CurrentPage.ToolbarItems.FirstOrDefault(t => t.StyleId == nameOrText || t.Text == nameOrText);
+        var toolbar = OpenPopup != null ? null : CurrentPage.ToolbarItems.FirstOrDefault(t => t.StyleId == nameOrText || t.Text == nameOrText);
         if (toolbar != null) return toolbar;
         return ReachableWithRows().FirstOrDefault(e => IsTappable(e) && (e.StyleId == nameOrText || TextOf(e) == nameOrText))
             ?? throw new DeviceException($"nothing to tap named {nameOrText}");
