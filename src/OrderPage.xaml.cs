@@ -297,7 +297,12 @@ public partial class OrderPage : ContentPage
 
     private async void PopupChangeQuantity_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
-		// A non-number skips the update but still closes the popup.
+		// The handlers are unhooked first, so a non-number, which skips the update but still closes
+		// the popup, leaves none of them for the next popup.
+		PopupChangeQuantity.Closing -= PopupChangeQuantity_Closing;
+
+		btnPlus.Clicked -= btnPlusQuantity_Clicked;
+        btnMinus.Clicked -= btnMinusQuantity_Clicked;
 		if (!decimal.TryParse(tbCurrentQuantity.Text,out decimal d1)) return;
 		curOd.Quantity = d1;
 
@@ -307,11 +312,6 @@ public partial class OrderPage : ContentPage
 
 		dgvOperations.ItemsSource = null;
 		dgvOperations.ItemsSource = pvm.OrdersDetails.OrderBy(x=>x.Status);
-
-		PopupChangeQuantity.Closing -= PopupChangeQuantity_Closing;
-
-		btnPlus.Clicked -= btnPlusQuantity_Clicked;
-        btnMinus.Clicked -= btnMinusQuantity_Clicked;
     }
 
     private void btnPlusGuests_Clicked(object sender, EventArgs e)

@@ -180,6 +180,10 @@ public class JobTests
         s.Do("tap btnPlus", "tap btnPlus", "tap btnMinus", "done tbCurrentQuantity");
         Assert.Contains("Соус барбекю * 2 | 2.00 | 1,350.00", s.Show());
         Assert.Contains(s.Store.Logs, l => l.Message.StartsWith("Изменено количество в позиции [Пицца Маргарита"));
+
+        // A cleared field closes the popup unchanged and leaves the next popup stepping by 1.
+        s.Do("row dgvOperations 0 start", "type tbCurrentQuantity ", "tap ButtonSave", "row dgvOperations 0 start", "tap btnPlus");
+        Assert.Contains("tbCurrentQuantity: [3]", s.Show());
     }
 
     [Fact]
