@@ -255,7 +255,7 @@ public partial class MainPageRestaurant : ContentPage
         }
 
         Settings.allInfo.ObjectDict = await DravoVo.Methods.MethodExecute.GetListObjects();
-        if (Settings.allInfo == null)
+        if (Settings.allInfo.ObjectDict == null)
         {
             isExecuting = false;
             await DisplayAlert(Lang.Внимание, Lang.ВозниклаОшибкаПриЗагрузкеДанных, "ОK");

@@ -33,6 +33,12 @@ public class JobTests
     [Fact]
     public async Task J02_Settings_test_the_address_fill_the_venues_and_are_kept()
     {
+        await using (var noVenues = await Session.Start(saved: false, data: seed => seed["Venues"] = null))
+        {
+            noVenues.Do("accept", $"type tbIP {noVenues.Service.Address}");
+            Assert.Contains("alert: Внимание | Возникла ошибка при загрузке данных [ОK]", noVenues.Do("tap Тест"));
+        }
+
         await using var s = await Session.Start(saved: false);
         s.Do("accept", "type tbIP 127.0.0.1:1");
         Assert.Contains("alert: Внимание | Возможно нет связи с сервером [ОK]", s.Do("tap Тест"));
