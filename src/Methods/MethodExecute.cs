@@ -75,15 +75,14 @@ public static class MethodExecute
     }
 
     /// <summary>
-    /// Runs the blocking POST on a worker thread; the caller gets no indication of success or
-    /// failure.
+    /// Runs the blocking POST on a worker thread; false when the operations were not saved.
     /// </summary>
-    public static async Task SaveOperationsAsync(List<OperationsMobile> listopm, int opertype)
+    public static async Task<bool> SaveOperationsAsync(List<OperationsMobile> listopm, int opertype)
     {
-        await Task.Run(() => { SaveOperations(listopm, opertype); });
+        return await Task.Run(() => SaveOperations(listopm, opertype));
     }
 
-    private static void SaveOperations(List<OperationsMobile> listopm, int opertype)
+    private static bool SaveOperations(List<OperationsMobile> listopm, int opertype)
     {
         RestResponse response = null;
         try
@@ -93,20 +92,22 @@ public static class MethodExecute
             var request = new RestRequest("/api/saveoperation", Method.Post);
             request.Timeout = 0;
             // Settings.CurrentObject must be set before this call; a null object throws inside the
-            // try and the operations are silently not sent.
+            // try and the operations are not sent, which returns false.
             request.AddQueryParameter("objectid", Settings.CurrentObject.ID);
             request.AddQueryParameter("opertype", opertype);
             request.AddJsonBody(listopm);
             response = restClient.ExecutePost(request);
             if (response.StatusCode != HttpStatusCode.OK)
             {
-                return;
+                return false;
             }
 
             string responseContent = response.Content;
+            return true;
         }
         catch (Exception ex)
         {
+            return false;
         }
     }
 

@@ -353,7 +353,9 @@ public class JobTests
 
         Settings.CurrentObject = Settings.listObject[1];
         var operation = new OperationsMobile(new Operations { GoodID = 4, OperType = 2, CurrentQuantity = 2, PriceOut = 120.5m, PriceIn = 60 });
-        await MethodExecute.SaveOperationsAsync(new List<OperationsMobile> { operation }, 2);
+        Assert.True(await MethodExecute.SaveOperationsAsync(new List<OperationsMobile> { operation }, 2));
+        Settings.CurrentObject = new ObjectItems { ID = 99 };
+        Assert.False(await MethodExecute.SaveOperationsAsync(new List<OperationsMobile> { operation }, 2));
         var saved = s.Store.SavedOperations.Single();
         Assert.Equal((2, 2), (saved.ObjectID, saved.OperType));
         Assert.Equal(("2.00000", "120.50000", "60.00000"), (saved.Operations[0].Quantity.ToString(CultureInfo.InvariantCulture),
