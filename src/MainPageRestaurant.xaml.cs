@@ -379,6 +379,7 @@ public partial class MainPageRestaurant : ContentPage
         }
         catch (Exception ex)
         {
+            await DisplayAlert(Lang.Внимание, Lang.ВозниклаОшибкаПриЗагрузкеДанных, "ОK");
         }
 
     }

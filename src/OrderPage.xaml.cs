@@ -215,9 +215,15 @@ public partial class OrderPage : ContentPage
     private void tbNote_Completed(object sender, EventArgs e)
     {
 		if(string.IsNullOrWhiteSpace(tbNote.Text)) return;
-		// A typed note is added checked and also kept in the shared list for later rows.
-		listnotes.Add(new PositionsNotes() { isChecked = true, Note = tbNote.Text });
-		Settings.allInfo.PositionsNotes.Add(tbNote.Text);
+		// A typed note is added checked and also kept in the shared list for later rows; a note
+		// already listed is only checked.
+		var known = listnotes.FirstOrDefault(x => x.Note == tbNote.Text);
+		if (known != null) known.isChecked = true;
+		else
+		{
+			listnotes.Add(new PositionsNotes() { isChecked = true, Note = tbNote.Text });
+			Settings.allInfo.PositionsNotes.Add(tbNote.Text);
+		}
 		tbNote.Text = string.Empty;
 		listView.ItemsSource = null;
 		listView.ItemsSource = listnotes;

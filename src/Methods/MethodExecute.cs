@@ -545,7 +545,7 @@ public static class MethodExecute
         RestResponse response = null;
         try
         {
-            var restClient = new RestClient(Settings.apiUrl);
+            using var restClient = new RestClient(Settings.apiUrl);
 
             // The device name is the only key the server gets for picking which notifications to
             // return.
