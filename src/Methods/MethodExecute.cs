@@ -102,7 +102,6 @@ public static class MethodExecute
                 return false;
             }
 
-            string responseContent = response.Content;
             return true;
         }
         catch (Exception ex)
@@ -113,8 +112,7 @@ public static class MethodExecute
 
     public static async Task<bool> CheckConnectionAsync()
     {
-        var result = await Task.Run(CheckConnection);
-        return result;
+        return await Task.Run(CheckConnection);
     }
 
     /// <summary>
@@ -143,9 +141,7 @@ public static class MethodExecute
             // The body is read as semicolon-separated key/value parts; for "Server = x; Initial
             // Catalog = Shop; User = y", dbname becomes "Shop".
             string dbname = null;
-            var responseContentParts = response.Content;
-            var responseContentPartsArray = responseContentParts.Split(';');
-            foreach (var part in responseContentPartsArray)
+            foreach (var part in response.Content.Split(';'))
             {
                 var trimmedPart = part.Trim();
 
@@ -340,8 +336,7 @@ public static class MethodExecute
 
     public static bool GetCheckSettings()
     {
-        var jsonlist = CheckConnection();
-        return jsonlist;
+        return CheckConnection();
     }
     
     /// <summary>
@@ -361,8 +356,7 @@ public static class MethodExecute
 
     public static async Task<Orders> SaveOrderAsync(Orders order)
     {
-        var result = await Task.Run(() => { return SaveOrder(order); });
-        return result;
+        return await Task.Run(() => { return SaveOrder(order); });
     }
 
     /// <summary>
@@ -378,7 +372,6 @@ public static class MethodExecute
 
             var request = new RestRequest("/api/restaurant/addorder", Method.Post);
             request.Timeout = 0;
-            string jsonString = JsonConvert.SerializeObject(order);
             request.AddJsonBody(order);
             response = restClient.ExecutePost(request);
             if (response.StatusCode != HttpStatusCode.OK)
@@ -386,9 +379,8 @@ public static class MethodExecute
                 return null;
             }
 
-            string responseContent = response.Content;
             // A 200 with an empty body deserialises to null, the same as a failure.
-            return JsonConvert.DeserializeObject<Orders>(responseContent);
+            return JsonConvert.DeserializeObject<Orders>(response.Content);
         }
         catch (Exception ex)
         {
@@ -398,8 +390,7 @@ public static class MethodExecute
 
     public static async Task<Orders> UpdateOrderAsync(Orders order)
     {
-        var result = await Task.Run(() => { return UpdateOrder(order); });
-        return result;
+        return await Task.Run(() => { return UpdateOrder(order); });
     }
 
     private static Orders UpdateOrder(Orders order)
@@ -411,7 +402,6 @@ public static class MethodExecute
 
             var request = new RestRequest("/api/restaurant/updateorder", Method.Post);
             request.Timeout = 0;
-            string jsonString = JsonConvert.SerializeObject(order);
             request.AddJsonBody(order);
             response = restClient.ExecutePost(request);
             if (response.StatusCode != HttpStatusCode.OK)
@@ -419,8 +409,7 @@ public static class MethodExecute
                 return null;
             }
 
-            string responseContent = response.Content;
-            return JsonConvert.DeserializeObject<Orders>(responseContent);
+            return JsonConvert.DeserializeObject<Orders>(response.Content);
         }
         catch (Exception ex)
         {
@@ -430,8 +419,7 @@ public static class MethodExecute
 
     public static async Task<bool> SaveOrderDetailsAsync(List<OrdersDetails> listord)
     {
-        var result = await Task.Run(() => { return SaveOrderDetails(listord); });
-        return result;
+        return await Task.Run(() => { return SaveOrderDetails(listord); });
     }
 
     /// <summary>
@@ -453,7 +441,6 @@ public static class MethodExecute
                 return false;
             }
 
-            string responseContent = response.Content;
             return true;
         }
         catch (Exception ex)
@@ -464,8 +451,7 @@ public static class MethodExecute
 
     public static async Task<bool> DeleteOrderDetailsAsync(OrdersDetails ord)
     {
-        var result = await Task.Run(() => { return DeleteOrderDetails(ord); });
-        return result;
+        return await Task.Run(() => { return DeleteOrderDetails(ord); });
     }
 
     private static bool DeleteOrderDetails(OrdersDetails ord)
@@ -484,7 +470,6 @@ public static class MethodExecute
                 return false;
             }
 
-            string responseContent = response.Content;
             return true;
         }
         catch (Exception ex)
@@ -498,8 +483,7 @@ public static class MethodExecute
     /// </summary>
     public static async Task<List<NotificationModel>> GetNewMessagesAsync()
     {
-        var jsonstring = await Task.Run(GetNewMessages);
-        return jsonstring;
+        return await Task.Run(GetNewMessages);
     }
 
     public static async Task RegistrationPCAsync()
@@ -509,8 +493,7 @@ public static class MethodExecute
 
     public static async Task<ApplicationLog> SaveLogAsync(ApplicationLog log)
     {
-        var result = await Task.Run(() => { return SaveLog(log); });
-        return result;
+        return await Task.Run(() => { return SaveLog(log); });
     }
 
     private static ApplicationLog SaveLog(ApplicationLog log)
@@ -531,8 +514,7 @@ public static class MethodExecute
                 return null;
             }
 
-            string responseContent = response.Content;
-            return JsonConvert.DeserializeObject<ApplicationLog>(responseContent);
+            return JsonConvert.DeserializeObject<ApplicationLog>(response.Content);
         }
         catch (Exception ex)
         {
@@ -551,10 +533,10 @@ public static class MethodExecute
             // return.
             var request = new RestRequest("/api/restaurant/getcallwaiter/", Method.Post);
             request.Timeout = 0;
-            string formRegion = Microsoft.Maui.Devices.DeviceInfo.Name;
+            string deviceName = Microsoft.Maui.Devices.DeviceInfo.Name;
             // The name is serialised to a JSON string and then passed to AddJsonBody, which
             // serialises it again, so the body is a doubly encoded JSON string.
-            var json = JsonConvert.SerializeObject(formRegion, Formatting.Indented);
+            var json = JsonConvert.SerializeObject(deviceName, Formatting.Indented);
             request.AddJsonBody(json);
             response = restClient.ExecutePost(request);
             if (response.StatusCode != HttpStatusCode.OK)
@@ -562,8 +544,7 @@ public static class MethodExecute
                 return null;
             }
 
-            string responseContent = response.Content;
-            return JsonConvert.DeserializeObject<List<NotificationModel>>(responseContent);
+            return JsonConvert.DeserializeObject<List<NotificationModel>>(response.Content);
         }
         catch (Exception ex)
         {
