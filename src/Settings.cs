@@ -14,7 +14,7 @@ public static class Settings
   public static bool SaveUser { get; set; } = false;
   public static bool StatusConnect { get; set; }
   public static DateTime StartDate { get; set; } = DateTime.Now;
-  public static DateTime EndtDate { get; set; } = DateTime.Now;
+  public static DateTime EndDate { get; set; } = DateTime.Now;
   public static string ipPort { get; set; } = "10.0.2.2:5003";
   public static string DataBaseName { get; set; } = string.Empty;
   public static int ObjectID { get; set; } = 1;
@@ -32,7 +32,7 @@ public static class Settings
     }
     set { }
   }
-  public static int Theme {get;set;} = 2;
+  public static int Theme {get;set;} = (int)AppTheme.Dark;
 
   public static List<ObjectItems> listObject { get; set; }
 
@@ -47,8 +47,7 @@ public static class Settings
   public static AllInfo allInfo { get; set; }
   public static bool CheckSettings()
   {
-    var status = MethodExecute.CheckConnection();
-    return status;
+    return MethodExecute.CheckConnection();
   }
 
   public async static Task GetListObjects()
@@ -81,26 +80,24 @@ public static class Settings
    
     switch (Theme)
     {
-      case 1:
+      case (int)AppTheme.Light:
         if (isStart == false)
         {
-          Theme = 2;
+          Theme = (int)AppTheme.Dark;
           Preferences.Set("Theme", Theme);
         }
-        var theme = (AppTheme)Theme;
-        Application.Current.UserAppTheme = theme;
+        Application.Current.UserAppTheme = (AppTheme)Theme;
         if (isStart == false)
           return "Тема: Тёмная";
         else return "Тема: Светлая";
 
-      case 2:
+      case (int)AppTheme.Dark:
         if (isStart==false)
         {
-          Theme = 1;
+          Theme = (int)AppTheme.Light;
           Preferences.Set("Theme", Theme);
         }
-        var theme2 = (AppTheme)Theme;
-        Application.Current.UserAppTheme = theme2;
+        Application.Current.UserAppTheme = (AppTheme)Theme;
         if (isStart == false)
           return "Тема: Светлая";
         else return "Тема: Тёмная";
@@ -109,11 +106,10 @@ public static class Settings
       default:
         if (isStart==false)
         {
-          Theme = 2;
+          Theme = (int)AppTheme.Dark;
           Preferences.Set("Theme", Theme);
         }
-        theme = (AppTheme)Theme;
-        Application.Current.UserAppTheme = theme;
+        Application.Current.UserAppTheme = (AppTheme)Theme;
         return "Тема: Тёмная";
     }
     
