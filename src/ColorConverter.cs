@@ -24,9 +24,9 @@ namespace DravoVo
             {
                 return isTrue ? trueColor : falseColor;
             }
-            if(value is ItemsData.OrderStatus)
+            if(value is ItemsData.OrderStatus status)
             {
-                switch((ItemsData.OrderStatus)value)
+                switch(status)
                 {
                     case ItemsData.OrderStatus.None:
                         return NoOrder;

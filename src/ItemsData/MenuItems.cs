@@ -27,10 +27,6 @@ namespace DravoVo.ItemsData
                 {
                     return;
                 }
-                if (value == this.isSelected)
-                {
-                    return;
-                }
                 this.isSelected = value;
                 this.RaisePropertyChanged();
             }

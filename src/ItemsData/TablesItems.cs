@@ -28,7 +28,7 @@ namespace DravoVo.ItemsData
 
         public int OrderID { get; set; }
         public string UserName { get; set; } = string.Empty;
-        public System.Windows.Input.ICommand SelectTableCommamd { get; set; }
+        public System.Windows.Input.ICommand SelectTableCommand { get; set; }
         public OrderStatus OrdStatus { get; set; } = OrderStatus.None;
     }
     /// <summary>

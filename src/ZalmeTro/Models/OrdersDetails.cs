@@ -58,8 +58,8 @@ namespace ZalmeTro.Models
                 {
                     if (Modificators != null)
                     {
-                        return (string)(Good.DisplayName + "\n" + string.Join("\n", Modificators.Select(x =>
-                        $"📌{x.GoodName} * {x.Quantity}")));
+                        return Good.DisplayName + "\n" + string.Join("\n", Modificators.Select(x =>
+                        $"📌{x.GoodName} * {x.Quantity}"));
                     }
                     else
                         return Good.DisplayName;
@@ -78,10 +78,9 @@ namespace ZalmeTro.Models
         public decimal? SumPrice {
             get
             {
-                int nds = 100;
-                decimal? sumPrice = 0;
+                int hundredPercent = 100;
                 // сумма - скидка
-                sumPrice = (Price * Quantity) - ((Price * Quantity) * Discount / nds);
+                decimal? sumPrice = (Price * Quantity) - ((Price * Quantity) * Discount / hundredPercent);
 
                 // Sum skips add-ons whose Price is null.
                 sumPrice = sumPrice + (Modificators != null ? Modificators.Sum(x => x.Quantity * x.Price) : 0);
