@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.Net.Http;
 using DravoVo.ItemsData;
 using DravoVo.Methods;
 using DravoVo.Properties;
@@ -405,9 +404,9 @@ public partial class MainPageRestaurant : ContentPage
     {
         // A pull-to-refresh also calls this method. Its spinner is stopped at once because
         // IndicatorShow shows a spinner of its own.
-        if (sender is Microsoft.Maui.Controls.RefreshView)
+        if (sender is Microsoft.Maui.Controls.RefreshView refreshView)
         {
-            (sender as Microsoft.Maui.Controls.RefreshView).IsRefreshing = false;
+            refreshView.IsRefreshing = false;
         }
         
         IndicatorShow(true);
@@ -477,23 +476,19 @@ public partial class MainPageRestaurant : ContentPage
 
     private async Task PollServerForNewMessagesAsync()
     {
-        using (var client = new HttpClient())
+        var messages= await Methods.MethodExecute.GetNewMessagesAsync();
+
+        foreach (var notification in messages)
         {
-            var messages= await Methods.MethodExecute.GetNewMessagesAsync();
-
-            foreach (var not in messages)
+            // Alerts and vibration must run on the UI thread; each message is awaited, so
+            // calls appear one after another.
+            await Dispatcher.DispatchAsync(async () =>
             {
-                // Alerts and vibration must run on the UI thread; each message is awaited, so
-                // calls appear one after another.
-                await Dispatcher.DispatchAsync(async () =>
-                {
-                    LongVibration(500);
+                LongVibration(500);
 
-                    await DisplayAlert(not.Table, not.Message, "ОK");
-                });
+                await DisplayAlert(notification.Table, notification.Message, "ОK");
+            });
 
-            }
-            
         }
     }
 

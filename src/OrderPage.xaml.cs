@@ -67,8 +67,8 @@ public partial class OrderPage : ContentPage
 		if (!Settings.allInfo.tmpOrderDetails.Any())
 		{
 			IndicatorShow(false);
-            bool x = await DisplayAlert("В заказе нет позиций. Аннулировать заказ?", "При нажатии кнопки [Да] заказ будет аннулирован. При нажатии кнопки [Нет] заказ будет сохранен пустым", "Да", "Нет");
-            if (x)
+            bool cancelOrder = await DisplayAlert("В заказе нет позиций. Аннулировать заказ?", "При нажатии кнопки [Да] заказ будет аннулирован. При нажатии кнопки [Нет] заказ будет сохранен пустым", "Да", "Нет");
+            if (cancelOrder)
 			{
 				IndicatorShow (true);
                 ApplicationLog log = new ApplicationLog();
@@ -171,8 +171,6 @@ public partial class OrderPage : ContentPage
 			{
 				if (!Settings.allInfo.PositionsNotes.Contains(s))
 				{
-					PositionsNotes n = new PositionsNotes() ;
-					n.Note = s;
 					Settings.allInfo.PositionsNotes.Add(s);
 				}
 			}

@@ -39,9 +39,9 @@ public partial class ShowGood : ContentPage {
         // line, so the same good can appear on several lines.
         OrdersDetails itemExists = Settings.allInfo.tmpOrderDetails.FirstOrDefault(x => x.GoodID == good.ID && x.Status == 1);
         if (itemExists == null) {
-            OrdersDetails tmpOrder = new OrdersDetails(good, Settings.allInfo.tmpOrder);
+            OrdersDetails tmpOrderDetail = new OrdersDetails(good, Settings.allInfo.tmpOrder);
             // New lines go at index 0, so the most recent addition is listed first.
-            Settings.allInfo.tmpOrderDetails.Insert(0, tmpOrder);
+            Settings.allInfo.tmpOrderDetails.Insert(0, tmpOrderDetail);
         }
         else {
             // The stored good is replaced by the tapped instance before the quantity goes up by
@@ -74,8 +74,8 @@ public partial class ShowGood : ContentPage {
 
     private void TapGestureRecognizer_Tapped(object sender, TappedEventArgs e) {
         LongVibration(100);
-        Label btn = (Label)sender;
-        GoodsItems good = (GoodsItems)btn.BindingContext;
+        Label label = (Label)sender;
+        GoodsItems good = (GoodsItems)label.BindingContext;
         if (good == null) {
             return;
         }
