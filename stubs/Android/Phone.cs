@@ -22,8 +22,14 @@ public static class Phone
 
     public static UiThread Ui { get; private set; }
 
-    /// <summary>The alert on screen waiting for the user, if any.</summary>
-    public static Alert PendingAlert { get; private set; }
+    /// <summary>The alerts on screen, the newest on top of the others.</summary>
+    static readonly Stack<Alert> alerts = new();
+
+    /// <summary>The alert on top, waiting for the user, if any.</summary>
+    public static Alert PendingAlert
+    {
+        get { lock (alerts) return alerts.TryPeek(out var alert) ? alert : null; }
+    }
 
     public sealed record Alert(string Title, string Message, string Accept, string Cancel, TaskCompletionSource<bool> Answer)
     {
@@ -36,7 +42,7 @@ public static class Phone
     public static void Start(Assembly appAssembly)
     {
         Ui?.Stop();
-        PendingAlert = null;
+        lock (alerts) alerts.Clear();
         Ui = new UiThread();
         Ui.Crashed += ex => Output("crash: " + ex);
         DispatcherProvider.SetCurrent(Ui);
@@ -51,20 +57,27 @@ public static class Phone
     static void Plug(Type facade, string field, object implementation) =>
         facade.GetField(field, BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, implementation);
 
-    /// <summary>Shows an alert and waits for the user's answer (true for the accept button).</summary>
+    /// <summary>Shows an alert on top of any on screen and waits for the user's answer (true for the accept button).</summary>
     public static Task<bool> ShowAlert(Page page, AlertArguments args)
     {
         var alert = new Alert(args.Title, args.Message, args.Accept, args.Cancel, new TaskCompletionSource<bool>());
-        PendingAlert = alert;
-        Output(alert.ToString());
+        lock (alerts)
+        {
+            alerts.Push(alert);
+            Output(alert.ToString());
+        }
         return alert.Answer.Task;
     }
 
-    /// <summary>The user taps the alert's accept (true) or cancel (false) button.</summary>
+    /// <summary>The user taps the top alert's accept (true) or cancel (false) button; the one beneath is on screen again.</summary>
     public static void Answer(bool accept)
     {
-        var alert = PendingAlert ?? throw new InvalidOperationException("No alert is on screen.");
-        PendingAlert = null;
+        Alert alert;
+        lock (alerts)
+        {
+            if (!alerts.TryPop(out alert)) throw new InvalidOperationException("No alert is on screen.");
+            if (alerts.TryPeek(out var beneath)) Output(beneath.ToString());
+        }
         Ui.Post(_ => alert.Answer.SetResult(accept || alert.Cancel == null), null);
     }
 
